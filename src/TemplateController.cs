@@ -127,7 +127,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                     throw new ArgumentException("TemplateNotFound");
                 }
 
-                return res.TasksObj.Select(x => { return ConvertFromEntity(x, user); }).ToList();
+                return (await res.TasksObj.SelectAsync(x => ConvertFromEntity(x, user))).ToList();
             });
         }
 
@@ -153,7 +153,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             {
                 var res = await _projectTemplateService.FindAsync(applicationId ?? user.ApplicationId, id);
 
-                return res.TasksObj.Select(x => { return ConvertFromEntity(x, user); }).ToList();
+                return (await res.TasksObj.SelectAsync(x => ConvertFromEntity(x, user))).ToList();
             });
         }
 
@@ -175,7 +175,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 {
                     newTask.Id = Guid.NewGuid();
                 }
-                PmTask existTask = res.TasksObj.FirstOrDefault(x => x.Id == taskId);
+                PmTask existTask = res.TasksObj.FirstOrDefault(x => x.Id == newTask.Id);
                 if (existTask != null)
                 {
                     throw new Exception("TaskExist");
@@ -185,7 +185,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
 
                 _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
-                return res.TasksObj.Select(x => { return ConvertFromEntity(x, user); }).ToList();
+                return (await res.TasksObj.SelectAsync(x => ConvertFromEntity(x, user))).ToList();
             });
         }
 
@@ -215,7 +215,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
                 var t = res.TasksObj.FirstOrDefault(x => x.Id == taskId);
-                return ConvertFromEntity(t, user);
+                return await ConvertFromEntity(t, user);
             });
         }
 
@@ -308,7 +308,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
                 var t = res.TasksObj.FirstOrDefault(x => x.Id == taskId);
-                return ConvertFromEntity(t, user);
+                return await ConvertFromEntity(t, user);
             });
         }
 
@@ -333,7 +333,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
 
                 _loggingService.TrackEvent(applicationId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
-                return res.TasksObj.Select(x => { return ConvertFromEntity(x, user); }).ToList();
+                return (await res.TasksObj.SelectAsync(x => ConvertFromEntity(x, user))).ToList();
             });
         }
 

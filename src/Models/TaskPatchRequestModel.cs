@@ -1,0 +1,26 @@
+using GALREVAN.ProjectManagement.Entities;
+using System;
+using System.Collections.Generic;
+
+namespace GALREVAN.ProjectManagement.Models
+{
+    public class TaskPatchRequestModel
+    {
+        public string Code { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public DateTime? EstimateFromDate { get; set; }
+        public DateTime? FromDate { get; set; }
+        public DateTime? ToDate { get; set; }
+        public DateTime? FinishDate { get; set; }
+        public double? EstimateTime { get; set; }
+        public double? ActualTime { get; set; }
+        public PmTaskPriority? PriorityObj { get; set; }
+        public PmTaskStatus? StatusObj { get; set; }
+        public List<Guid> ManagementObj { get; set; }
+        public List<Guid> OwnerObj { get; set; }
+        public List<Guid> SupervisorObj { get; set; }
+        public List<Guid> CoordinatorObj { get; set; }
+        public List<Guid> AssigneeObj { get; set; }
+    }
+}
