@@ -401,7 +401,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 var applicationId = appId ?? actor.ApplicationId;
                 var templateModel = AutoMapperUtils.AutoMap<TaskTemplateResquestModel, ProjectTemplate>(model);
                 var template = await _projectTemplateService.ExportTemplate(applicationId, taskId, templateModel, actor);
-                return _templateModelFactory.Create(template);
+                return await _templateModelFactory.Create(template);
             });
         }
 
@@ -414,7 +414,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 var applicationId = appId ?? actor.ApplicationId;
                 var templateModel = AutoMapperUtils.AutoMap<TaskTemplateResquestModel, ProjectTemplate>(model);
                 var task = await _projectTemplateService.ExportTaskTemplate(applicationId, taskId, templateModel, actor);
-                return _templateModelFactory.Create(task);
+                return await _templateModelFactory.Create(task);
             });
         }
 
@@ -427,7 +427,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 var applicationId = appId ?? actor.ApplicationId;
                 var templateModel = AutoMapperUtils.AutoMap<TaskTemplateResquestModel, ProjectTemplate>(model);
                 var task = await _projectTemplateService.ExportChilrenToTemplate(applicationId, taskId, templateModel, actor);
-                return _templateModelFactory.Create(task);
+                return await _templateModelFactory.Create(task);
             });
         }
 

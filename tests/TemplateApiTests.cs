@@ -15,6 +15,7 @@ namespace GALREVAN.ProjectManagement.Tests
     {
         private const string ParentTaskId = "aaaaaaaa-0000-0000-0000-000000000001";
         private const string ChildTaskId = "aaaaaaaa-0000-0000-0000-000000000002";
+        private const string ProjectId = "cccccccc-0000-0000-0000-00000000000a";
         private readonly string _database = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
         private readonly WebApplicationFactory<Program> _factory;
         private readonly HttpClient _client;
@@ -170,6 +171,47 @@ namespace GALREVAN.ProjectManagement.Tests
             await AssertError("TemplateNotFound", HttpMethod.Get, unknown);
             await AssertError("TemplateNotFound", HttpMethod.Put, unknown, new { code = "T1" });
             await AssertError("TemplateNotFound", HttpMethod.Get, unknown + "/tasks");
+        }
+
+        private async Task<JsonElement> ImportIntoProject()
+        {
+            var id = await CreateTemplate("T1", "Website");
+            return await Data(HttpMethod.Post, "/v1/projects/" + ProjectId + "/import-template", new { templateId = id });
+        }
+
+        [Fact]
+        public async Task ImportIntoAProjectAndUnderATask()
+        {
+            var tasks = await ImportIntoProject();
+
+            Assert.Equal(new[] { "Design", "Mockups" }, Names(tasks));
+            var parent = tasks[0].GetProperty("id").GetString();
+            Assert.NotEqual(ParentTaskId, parent);
+            Assert.Equal(JsonValueKind.Null, tasks[0].GetProperty("parentId").ValueKind);
+            Assert.Equal(parent, tasks[1].GetProperty("parentId").GetString());
+            Assert.Equal(ProjectId, tasks[1].GetProperty("projectId").GetString());
+            var template = (await Data(HttpMethod.Get, "/v1/Template/bycode/T1")).GetProperty("id").GetString();
+            var nested = await Data(HttpMethod.Post, "/v1/tasks/" + tasks[1].GetProperty("id").GetString() + "/import-template", new { templateId = template });
+            Assert.Equal(tasks[1].GetProperty("id").GetString(), nested[0].GetProperty("parentId").GetString());
+            Assert.Equal(nested[0].GetProperty("id").GetString(), nested[1].GetProperty("parentId").GetString());
+            Assert.Equal(ProjectId, nested[0].GetProperty("projectId").GetString());
+            await AssertError("TemplateNotFound", HttpMethod.Post, "/v1/projects/" + ProjectId + "/import-template", new { templateId = Guid.NewGuid() });
+        }
+
+        [Fact]
+        public async Task ExportATaskWithItsSubtasksAloneOrItsSubtasks()
+        {
+            var tasks = await ImportIntoProject();
+            var taskUrl = "/v1/tasks/" + tasks[0].GetProperty("id").GetString();
+
+            var whole = await Data(HttpMethod.Post, taskUrl + "/export-template", new { code = "E1", name = "Whole" });
+            Assert.Equal("Whole", whole.GetProperty("name").GetString());
+            Assert.Equal(new[] { "Design", "Mockups" }, Names(whole.GetProperty("templateContentObj")));
+            var alone = await Data(HttpMethod.Post, taskUrl + "/export-task-template", new { code = "E2", name = "Alone" });
+            Assert.Equal(new[] { "Design" }, Names(alone.GetProperty("templateContentObj")));
+            var children = await Data(HttpMethod.Post, taskUrl + "/export-children-tasks-template", new { code = "E3", name = "Children" });
+            Assert.Equal(new[] { "Mockups" }, Names(children.GetProperty("templateContentObj")));
+            await AssertError("TaskNotFound", HttpMethod.Post, "/v1/tasks/" + Guid.NewGuid() + "/export-template", new { code = "E4" });
         }
     }
 }
