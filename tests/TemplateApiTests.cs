@@ -22,7 +22,7 @@ namespace GALREVAN.ProjectManagement.Tests
 
         public TemplateApiTests()
         {
-            _factory = new WebApplicationFactory<Program>().WithWebHostBuilder(builder => builder.UseSetting("ConnectionStrings:Default", "Data Source=" + _database));
+            _factory = new WebApplicationFactory<Program>().WithWebHostBuilder(builder => builder.UseSetting("ConnectionStrings:Default", "Data Source=" + _database + ";Pooling=False"));
             _client = _factory.CreateClient();
             _client.DefaultRequestHeaders.Add("X-Application-Id", "11111111-1111-1111-1111-111111111111");
         }
