@@ -107,7 +107,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 var res = await _projectTemplateService.SaveAsync(applicationId, projectTemplateUpdate, actor);
                 var ret = await _templateModelFactory.Create(res);
 
-                _loggingService.TrackEvent(applicationId, actor, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", ret.Id.ToString(), "UpdateProjectTemplate[" + ret.Name + "]");
+                _loggingService.TrackEvent(applicationId, actor, "ProjectManagement", ActionEvent.UPDATE, "ProjectTemplate", ret.Id.ToString(), "UpdateProjectTemplate[" + ret.Name + "]");
 
                 ret.TemplateContentObj = (await res.TasksObj.SelectAsync(async x => await ConvertFromEntity(x, actor))).ToList();
 
@@ -152,6 +152,10 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
             {
                 var res = await _projectTemplateService.FindAsync(applicationId ?? user.ApplicationId, id);
+                if (res == null)
+                {
+                    throw new ArgumentException("TemplateNotFound");
+                }
 
                 return (await res.TasksObj.SelectAsync(x => ConvertFromEntity(x, user))).ToList();
             });
@@ -170,6 +174,10 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             {
                 var appId = applicationId ?? user.ApplicationId;
                 var res = await _projectTemplateService.FindAsync(appId, id);
+                if (res == null)
+                {
+                    throw new ArgumentException("TemplateNotFound");
+                }
 
                 if (newTask.Id == Guid.Empty)
                 {
@@ -183,7 +191,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 res.TasksObj.Add(await _taskModelFactory.ConvertToPmTask(newTask));
                 res = await _projectTemplateService.SaveAsync(appId, res, user);
 
-                _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
+                _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.UPDATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
                 return (await res.TasksObj.SelectAsync(x => ConvertFromEntity(x, user))).ToList();
             });
@@ -197,6 +205,10 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             {
                 var appId = applicationId ?? user.ApplicationId;
                 var res = await _projectTemplateService.FindAsync(appId, id);
+                if (res == null)
+                {
+                    throw new ArgumentException("TemplateNotFound");
+                }
 
                 var existedTask = res.TasksObj.FirstOrDefault(x => x.Id == taskId);
                 if (existedTask == null)
@@ -212,7 +224,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 res.TasksObj.Add(await _taskModelFactory.ConvertToPmTask(newTask));
                 res = await _projectTemplateService.SaveAsync(appId, res, user);
 
-                _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
+                _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.UPDATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
                 var t = res.TasksObj.FirstOrDefault(x => x.Id == taskId);
                 return await ConvertFromEntity(t, user);
@@ -227,6 +239,10 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             {
                 var appId = applicationId ?? user.ApplicationId;
                 var templateUpdate = await _projectTemplateService.FindAsync(appId, id);
+                if (templateUpdate == null)
+                {
+                    throw new ArgumentException("TemplateNotFound");
+                }
 
                 var existedTask = templateUpdate.TasksObj.FirstOrDefault(x => x.Id == taskId);
                 if (existedTask == null)
@@ -305,7 +321,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
 
                 var res = await _projectTemplateService.SaveAsync(appId, templateUpdate, user);
 
-                _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
+                _loggingService.TrackEvent(appId, user, "ProjectManagement", ActionEvent.UPDATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
                 var t = res.TasksObj.FirstOrDefault(x => x.Id == taskId);
                 return await ConvertFromEntity(t, user);
@@ -331,7 +347,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
                 templateUpdate.TasksObj = (await _taskModelFactory.ConvertToPmTask(model)).ToList();
                 var res = await _projectTemplateService.SaveAsync(applicationId, templateUpdate, user);
 
-                _loggingService.TrackEvent(applicationId, user, "ProjectManagement", ActionEvent.CREATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
+                _loggingService.TrackEvent(applicationId, user, "ProjectManagement", ActionEvent.UPDATE, "ProjectTemplate", res.Id.ToString(), "UpdateProjectTemplate[" + res.Name + "]");
 
                 return (await res.TasksObj.SelectAsync(x => ConvertFromEntity(x, user))).ToList();
             });

@@ -4,6 +4,7 @@ namespace GALREVAN.Framework.Logging.Models.Enums
     public enum ActionEvent
     {
         CREATE,
+        UPDATE,
         DELETE
     }
 }
