@@ -40,7 +40,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpGet]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponsePagination<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponsePagination<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetAll([FromQuery] int page = 1, [FromQuery] int size = 20, [FromQuery] string sort = "", [FromQuery] string filter = "{}")
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -55,7 +55,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpGet("{id}")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Get(Guid id)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -71,7 +71,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Create([FromBody] TemplateResquestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? applicationId) =>
@@ -89,7 +89,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPut("{id}")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Update(Guid id, [FromBody] TemplateResquestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? appId) =>
@@ -116,7 +116,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpGet("{id}/tasks")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetTasksById(Guid id)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -135,7 +135,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         /// Return a template by code
         /// </summary>
         [HttpGet("bycode/{code}")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<ProjectTemplate>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<ProjectTemplate>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetTasksByCode(string code)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -146,7 +146,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpGet("{id}/tasks/{taskId}")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetTaskById(Guid id, Guid taskId)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -162,7 +162,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("{id}/tasks")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> SaveTaskById2(Guid id, Guid taskId, [FromBody] TaskBaseModel newTask)
         {
             if (newTask == null)
@@ -198,7 +198,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPut("{id}/tasks/{taskId}")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TaskBaseModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TaskBaseModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> SaveTaskById3(Guid id, Guid taskId, [FromBody] TaskBaseModel newTask)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -232,7 +232,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPatch("{id}/tasks/{taskId}")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TaskBaseModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TaskBaseModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> SaveTaskByIdPatch(Guid id, Guid taskId, [FromBody] TaskPatchRequestModel updateTask)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -329,7 +329,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPut("{id}/tasks")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Update(Guid id, [FromBody] List<TaskBaseModel> model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? appId) =>
@@ -354,7 +354,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpDelete("{id}")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseDelete), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseDelete), StatusCodes.Status200OK)]
         public async Task<IActionResult> Delete(Guid id)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
@@ -375,7 +375,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("delete-many")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseDeleteMulti), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseDeleteMulti), StatusCodes.Status200OK)]
         public async Task<IActionResult> DeleteMany([FromBody] Guid[] deleteIds)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? appId) =>
@@ -393,7 +393,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("{id}/clone")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Clone(Guid id, [FromBody] TaskTemplateRequestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? appId) =>
@@ -409,7 +409,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("/v{api-version:apiVersion}/tasks/{taskId}/export-template")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> ExportTemplate(Guid taskId, [FromBody] TaskTemplateResquestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? appId) =>
@@ -422,7 +422,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("/v{api-version:apiVersion}/tasks/{taskId}/export-task-template")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> ExportTaskTemplate(Guid taskId, [FromBody] TaskTemplateResquestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? appId) =>
@@ -435,7 +435,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("/v{api-version:apiVersion}/tasks/{taskId}/export-children-tasks-template")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TemplateViewModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> ExportChildrenTemplate(Guid taskId, [FromBody] TaskTemplateResquestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? appId) =>
@@ -448,7 +448,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("/v{api-version:apiVersion}/projects/{projectId}/import-template")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> ImportFromTemplate(Guid projectId, [FromBody] ImportTaskRequestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? appId) =>
@@ -462,7 +462,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
         }
 
         [HttpPost("/v{api-version:apiVersion}/tasks/{parentTaskId}/import-template")]
-        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), (int)StatusCodes.Status200OK)]
+        [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
         public async Task<IActionResult> ImportFromTemplate2(Guid parentTaskId, [FromBody] ImportTaskRequestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? appId) =>
