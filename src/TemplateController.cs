@@ -163,7 +163,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
 
         [HttpPost("{id}/tasks")]
         [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
-        public async Task<IActionResult> SaveTaskById2(Guid id, Guid taskId, [FromBody] TaskBaseModel newTask)
+        public async Task<IActionResult> AddTask(Guid id, Guid taskId, [FromBody] TaskBaseModel newTask)
         {
             if (newTask == null)
             {
@@ -199,7 +199,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
 
         [HttpPut("{id}/tasks/{taskId}")]
         [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseObject<TaskBaseModel>), StatusCodes.Status200OK)]
-        public async Task<IActionResult> SaveTaskById3(Guid id, Guid taskId, [FromBody] TaskBaseModel newTask)
+        public async Task<IActionResult> SaveTaskById(Guid id, Guid taskId, [FromBody] TaskBaseModel newTask)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
             {
@@ -463,7 +463,7 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
 
         [HttpPost("/v{api-version:apiVersion}/tasks/{parentTaskId}/import-template")]
         [ProducesResponseType(typeof(GALREVAN.Framework.ApiUtils.Responses.ResponseList<TemplateTaskModel>), StatusCodes.Status200OK)]
-        public async Task<IActionResult> ImportFromTemplate2(Guid parentTaskId, [FromBody] ImportTaskRequestModel model)
+        public async Task<IActionResult> ImportFromTemplateToTask(Guid parentTaskId, [FromBody] ImportTaskRequestModel model)
         {
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser actor, Guid? appId) =>
             {
