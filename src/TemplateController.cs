@@ -360,8 +360,8 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? applicationId) =>
             {
                 var appId = applicationId ?? user.ApplicationId;
-                var deleteTask = await _projectTemplateService.FindAsync(appId, id);
-                if (deleteTask == null)
+                var template = await _projectTemplateService.FindAsync(appId, id);
+                if (template == null)
                 {
                     throw new ArgumentException("TaskNotFound");
                 }
@@ -381,14 +381,14 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             return await ExecuteFunction(async (GALREVAN.Framework.Business.RequestUser user, Guid? appId) =>
             {
                 var applicationId = appId ?? user.ApplicationId;
-                var listDeletedTask = await _projectTemplateService.DeleteManyAsync(applicationId, deleteIds);
+                var deletedTemplates = await _projectTemplateService.DeleteManyAsync(applicationId, deleteIds);
 
-                foreach (var item in listDeletedTask)
+                foreach (var item in deletedTemplates)
                 {
                     _loggingService.TrackEvent(applicationId, user, "ProjectManagement", ActionEvent.DELETE, "ProjectTemplate", item.Id.ToString(), "DeleteProjectTemplate[" + item.Name + "]");
                 }
 
-                return ResponseUtils.CreateReponseDeleteMulti(listDeletedTask.Select(x => x.Id));
+                return ResponseUtils.CreateReponseDeleteMulti(deletedTemplates.Select(x => x.Id));
             });
         }
 
@@ -429,8 +429,8 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             {
                 var applicationId = appId ?? actor.ApplicationId;
                 var templateModel = AutoMapperUtils.AutoMap<TaskTemplateResquestModel, ProjectTemplate>(model);
-                var task = await _projectTemplateService.ExportTaskTemplate(applicationId, taskId, templateModel, actor);
-                return await _templateModelFactory.Create(task);
+                var template = await _projectTemplateService.ExportTaskTemplate(applicationId, taskId, templateModel, actor);
+                return await _templateModelFactory.Create(template);
             });
         }
 
@@ -442,8 +442,8 @@ namespace GALREVAN.ProjectManagement.TemplateAPIs
             {
                 var applicationId = appId ?? actor.ApplicationId;
                 var templateModel = AutoMapperUtils.AutoMap<TaskTemplateResquestModel, ProjectTemplate>(model);
-                var task = await _projectTemplateService.ExportChilrenToTemplate(applicationId, taskId, templateModel, actor);
-                return await _templateModelFactory.Create(task);
+                var template = await _projectTemplateService.ExportChilrenToTemplate(applicationId, taskId, templateModel, actor);
+                return await _templateModelFactory.Create(template);
             });
         }
 
